@@ -247,8 +247,8 @@ namespace VelroRio.Drawing
 		public void Save(string pathToFolder, string fileName)
 		{
 			// The extension comes from the content type: image/jpeg and image/pjpeg both give
-			// jpeg.
-			string imageExtension = ContentType.Replace("image/p", "").Replace("image/", "");
+			// jpeg, image/png gives png.
+			string imageExtension = ContentType.Replace("image/pjpeg", "image/jpeg").Replace("image/", "");
 			// The name is appended directly, so pathToFolder needs a trailing separator.
 			string pathToFile = pathToFolder + fileName + "." + imageExtension;
 
@@ -287,8 +287,9 @@ namespace VelroRio.Drawing
 		
 		public static void ResponseDotImage()
 		{
-			// Sends a 1x1 PNG and ends the response.
-			using (Bitmap bitmap = new Bitmap(1, 1, PixelFormat.Format16bppArgb1555))
+			// Sends a 1x1 transparent PNG and ends the response. 32bpp ARGB: Mono's GDI+ cannot
+			// create 16bpp ARGB1555 bitmaps.
+			using (Bitmap bitmap = new Bitmap(1, 1, PixelFormat.Format32bppArgb))
 			{
 				MemoryStream stream = new MemoryStream();
 				bitmap.Save(stream, ImageFormat.Png);

@@ -64,6 +64,26 @@ namespace VelroRio.TypeEditors
             }
         }
 
+        /// <summary>
+        /// Strings, "" and null among them, go through FromString, as the framework's number
+        /// converters parse with the culture's number format.
+        /// </summary>
+        public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
+        {
+            if (value == null || value is string)
+                return FromString((string)value, NumberFormatInfo.GetInstance(culture ?? CultureInfo.CurrentCulture));
+
+            return base.ConvertFrom(context, culture, value);
+        }
+
+        public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
+        {
+            if (destinationType == typeof(string) && (value == null || value is double))
+                return ToString(value, NumberFormatInfo.GetInstance(culture ?? CultureInfo.CurrentCulture));
+
+            return base.ConvertTo(context, culture, value, destinationType);
+        }
+
         internal Type TargetType
         {
             get

@@ -1,6 +1,5 @@
 using System;
 using System.Web.UI;
-using VelroRio.Collections;
 using VelroRio.Text;
 using VelroRio.Web;
 

@@ -8,11 +8,6 @@ using System.Web.UI.WebControls;
 using VelroRio.Text;
 using VelroRio.TypeEditors;
 using VelroRio.Web;
-using VelroRio.Web.HTML;
-using VelroRio.Web.Strings;
-using VelroRio.Web.Controls.Themes;
-using VelroRio.Web.Controls.Themes.Skins;
-using VelroRio.Web.Controls.Themes.Skins.Global;
 using VelroRio.TypeEditors.ClientSideEvents;
 
 namespace VelroRio.Web.Controls
