@@ -1,0 +1,7 @@
+namespace VelroRio.Web.Controls
+{
+	public enum LeftRightAlign
+	{
+		Left, Right
+	}
+}
