@@ -42,7 +42,7 @@ namespace Tests.VelroRio
 			ClientSideEvent click = events.onClick;
 
 			Assert.Equal("alp_Label_onClick_tip1", click.FunctionName);
-			Assert.Equal("var id = 'tip1'; if (alp_Label_onClick_tip1(event, ClientID : 'tip1', UniqueID: 'tip1') == false) {return false;};", click.GetFunctionExecutionScript());
+			Assert.Equal("var id = 'tip1'; if (alp_Label_onClick_tip1(event, {ClientID : 'tip1', UniqueID: 'tip1'}) == false) {return false;};", click.GetFunctionExecutionScript());
 			Assert.Equal("\r\n function alp_Label_onClick_tip1(event, args) {\r\nreturn args.ClientID != '</script>';\r\n}", click.GetFunctionText());
 			Assert.Equal("x(\\\"a\\\\b\\n<\\/script>\\')", TextUtilOf("x(\"a\\b\n</script>')"));
 			Assert.StartsWith("<script type=\"text/javascript\">\r\n", events.GetScriptBlock());
@@ -51,7 +51,7 @@ namespace Tests.VelroRio
 			StringWriter output = new StringWriter();
 			events.onBeforeChange.Text = "a();";
 			events.WriteAllUnrenderdAttribues(new HtmlTextWriter(output));
-			Assert.Equal(" onBeforeChange=\"; if (alp_Label_onBeforeChange_tip1(event, ClientID : 'tip1', UniqueID: 'tip1') == false) {return false;};\"", output.ToString());
+			Assert.Equal(" onBeforeChange=\"; if (alp_Label_onBeforeChange_tip1(event, {ClientID : 'tip1', UniqueID: 'tip1'}) == false) {return false;};\"", output.ToString());
 		}
 
 		private static string TextUtilOf(string text)

@@ -21,8 +21,9 @@ namespace Tests.VelroRio
 		public PropertyDescriptor PropertyDescriptor { get; set; }
 		public IContainer Container { get; set; }
 		public Func<Form, DialogResult> Dialog;
+		public IServiceProvider Services;
 
-		public object GetService(Type serviceType) { return serviceType.IsInstanceOfType(this) ? this : null; }
+		public object GetService(Type serviceType) { return serviceType.IsInstanceOfType(this) ? this : Services == null ? null : Services.GetService(serviceType); }
 		public bool OnComponentChanging() { return true; }
 		public void OnComponentChanged() { }
 		public DialogResult ShowDialog(Form dialog) { return Dialog(dialog); }
@@ -35,7 +36,7 @@ namespace Tests.VelroRio
 		public class EventsControl : System.Web.UI.WebControls.WebControl, IHaveClientSideEvents
 		{
 			private ClientSideEventCollection _Events;
-			private ClientSideEventCollection Events { get { return _Events ?? (_Events = new ClientSideEventCollection(this)); } }
+			private new ClientSideEventCollection Events { get { return _Events ?? (_Events = new ClientSideEventCollection(this)); } }
 
 			[ClientSideEventType(CSEType.onClick)]
 			public string ClientOnClick { get { return Events.onClick.Text; } set { Events.onClick.Text = value; } }

@@ -11,11 +11,8 @@ using System.Web.UI.Design;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Xml;
-using ValtaNo.WebControls.Design;
 
 
-using VelroRio;
-using VelroRio.Attributes;
 using VelroRio.Drawing;
 using VelroRio.Licensing;
 using VelroRio.Text;
@@ -23,8 +20,6 @@ using VelroRio.TypeEditors;
 using VelroRio.TypeEditors.ClientSideEvents;
 using VelroRio.Web;
 using VelroRio.Web.Controls;
-using VelroRio.Web.Resources;
-using VelroRio.Web.UI.Design;
 
 
 
@@ -1600,11 +1595,11 @@ namespace ValtaNo.WebControls
         }
 
         /// <summary>
-        /// Maps the tooltip URL to a file path and tries culture folders before falling back. The
-        /// folder part is lower-cased and "default_culture" in it is replaced. For example,
-        /// "C:\Site\Help\default_culture\a.htm" under de-DE is tried first as
-        /// "c:\site\help\de-DE\a.htm", then "c:\site\help\de\a.htm", and otherwise the mapped path
-        /// is returned. If resolving or mapping fails, the earlier value is kept.
+        /// Resolves the tooltip URL and tries culture folders before falling back: "default_culture"
+        /// in its folder part is replaced by the culture's name. For example,
+        /// "~/Help/default_culture/a.htm" under de-DE gives "/Help/de-DE/a.htm" when that file exists
+        /// on the site, else "/Help/de/a.htm" when that exists, and otherwise the resolved URL. If
+        /// resolving fails, the URL is empty; a URL that can't be mapped to a file is kept.
         /// </summary>
         private string GetURLForWindow(string originalURL)
         {
@@ -1615,30 +1610,37 @@ namespace ValtaNo.WebControls
                 res = ADControl.ResolveUrl(this.Page, originalURL);
             }
             catch { }
-            try
-            {
-                res = Page.Server.MapPath(res);
-            }
-            catch { }
 
-            string fName = res.Substring(res.LastIndexOf('\\') + 1);
-            string folder = res.Substring(0, res.Length - fName.Length).ToLower();
+            string fName = res.Substring(res.LastIndexOf('/') + 1);
+            string folder = res.Substring(0, res.Length - fName.Length);
 
             string cultureFolder = folder.Replace(
                 DefaultCultureFolder,
                 System.Globalization.CultureInfo.CurrentCulture.Name) + fName;
 
-            if (System.IO.File.Exists(cultureFolder))
+            if (ExistsOnSite(cultureFolder))
                 return cultureFolder;
 
             cultureFolder = folder.Replace(
                 DefaultCultureFolder,
                 System.Globalization.CultureInfo.CurrentCulture.TwoLetterISOLanguageName) + fName;
 
-            if (System.IO.File.Exists(cultureFolder))
+            if (ExistsOnSite(cultureFolder))
                 return cultureFolder;
 
             return res;
+        }
+
+        private bool ExistsOnSite(string url)
+        {
+            try
+            {
+                return System.IO.File.Exists(Page.Server.MapPath(url));
+            }
+            catch
+            {
+                return false;
+            }
         }
 
         private string GetClickHandler()

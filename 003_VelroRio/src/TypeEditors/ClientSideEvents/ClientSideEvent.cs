@@ -30,7 +30,7 @@ namespace VelroRio.TypeEditors.ClientSideEvents
 		/// </summary>
 		private ClientSideEventParameters _Parameters
 			= new ClientSideEventParameters("event",
-											"ClientID : '$CLIENTID$', UniqueID: '$UNIQUEID$'");
+											"{ClientID : '$CLIENTID$', UniqueID: '$UNIQUEID$'}");
 
 		private ClientSideEventScriptCollection _ExecutionScripts
 			= new ClientSideEventScriptCollection();

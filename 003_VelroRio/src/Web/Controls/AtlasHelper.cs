@@ -1,5 +1,6 @@
 using System;
 using System.Web.UI;
+using VelroRio.Text;
 using VelroRio.TypeEditors.ClientSideEvents;
 
 namespace VelroRio.Web.Controls
@@ -32,7 +33,9 @@ namespace VelroRio.Web.Controls
 
 			ScriptManager.RegisterClientScriptResource(control, typeof(ADControl), "VelroRio.Web.Resources.General.js");
 			ScriptManager.RegisterClientScriptResource(control, typeof(ADControl), "VelroRio.Web.Resources.PopUp.js");
-			ScriptManager.RegisterStartupScript(control, typeof(ADControl), "VelroRio.Web.Resources.blank.htm", ADControl.RegisterBlankIFrame(control), false);
+			// Partial updates take scripts only, so the script adds the iframe.
+			ScriptManager.RegisterStartupScript(control, typeof(ADControl), "VelroRio.Web.Resources.blank.htm",
+				"if (!document.getElementById(\"al_ContextHTML_Layer_Frame\")) document.body.insertAdjacentHTML(\"beforeend\", \"" + TextUtil.EncodeForScript(ADControl.RegisterBlankIFrame(control)) + "\");", true);
 		}
 
 		/// <summary>

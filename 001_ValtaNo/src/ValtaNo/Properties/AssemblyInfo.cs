@@ -1,0 +1,3 @@
+using System.Web.UI;
+
+[assembly: WebResource("ValtaNo.WebControls.ToolTip.ToolTip.js", "text/javascript")]
