@@ -964,9 +964,10 @@ namespace ValtaNo.TooltipEditor
                         else
                         {
                             this.lstTooltipKeys.SelectedIndex = -1;
-                            // When no rows remain, the file is deleted instead of being written.
-                            if (File.Exists(this.CurrentFilePath)) File.Delete(this.CurrentFilePath);
+                            // When no rows remain, the file is deleted instead of being written;
+                            // clearing the fields writes it once more, so that comes first.
                             this.SetTTFSettings();
+                            if (File.Exists(this.CurrentFilePath)) File.Delete(this.CurrentFilePath);
                         }
                     }
                 }

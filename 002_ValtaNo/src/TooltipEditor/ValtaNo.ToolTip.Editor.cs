@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
-using ValtaNo.TooltipEditor.Properties;
+using ValtaNo.ToolTip.Editor.Properties;
 
 namespace ValtaNo.TooltipEditor
 {
@@ -105,8 +105,9 @@ namespace ValtaNo.TooltipEditor
 
 		public override bool Equals(object obj)
 		{
-			// True only when obj is a string equal to Name.
-			return this.ToString().Equals(obj);
+			// True when obj is a string equal to Name, or a culture of the same name, so that the
+			// culture box finds its items.
+			return this.ToString().Equals(obj) || (obj is TipCultureInfo && this == (TipCultureInfo)obj);
 		}
 
 		public override int GetHashCode()

@@ -1,0 +1,218 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace Tests.Editor
+{
+	/// <summary>
+	/// The Tooltip editor, started through its Main and driven through its form's controls.
+	/// </summary>
+	public class EditorTests
+	{
+		private static readonly Assembly EditorAssembly = Assembly.Load("ValtaNo.ToolTip.Editor");
+
+		private readonly string _Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+
+		public EditorTests()
+		{
+			Directory.CreateDirectory(_Folder);
+		}
+
+		private string Write(string name, params string[] keys)
+		{
+			string path = Path.Combine(_Folder, name);
+			// Laid out as the editor writes its files: the reader relies on the white space between tooltips.
+			File.WriteAllText(path, "<root>\n" + string.Concat(keys.Select(k => "<tooltip><key>" + k + "</key><type>popup</type><width>200</width><height>150</height><text>Text of " + k + "</text></tooltip>\n")) + "</root>");
+			return path;
+		}
+
+		private static string[] Keys(string path)
+		{
+			XmlDocument doc = new XmlDocument();
+			doc.Load(path);
+			return doc.SelectNodes("/root/tooltip/key").Cast<XmlNode>().Select(n => n.InnerText).ToArray();
+		}
+
+		/// <summary>
+		/// Runs the program's Main with args; drive gets the editor form once it is shown, message
+		/// boxes are answered with their first button, and the file dialog with openFile.
+		/// </summary>
+		private static void Run(string[] args, Action<Form> drive, string openFile = null)
+		{
+			Exception failure = null;
+			bool driven = false;
+			EventHandler idle = (sender, e) =>
+			{
+				Form top = Application.OpenForms.Cast<Form>().LastOrDefault();
+				if (top == null)
+					return;
+				if (top.GetType().Name == "DialogForm")
+				{
+					// Mono's file dialog: the file name is typed, then Open.
+					top.Controls.OfType<ComboBox>().First(c => c.Text == "Tooltips").Text = openFile;
+					top.Controls.OfType<Button>().First(b => b.Text == "Open").PerformClick();
+					return;
+				}
+				if (top.GetType().Name != "FormTooltipEditor")
+				{
+					top.DialogResult = DialogResult.Yes;
+					return;
+				}
+				if (driven)
+					return;
+				driven = true;
+				try
+				{
+					drive(top);
+				}
+				catch (Exception ex)
+				{
+					failure = ex;
+				}
+				if (top.Visible)
+					top.Close();
+			};
+			Application.Idle += idle;
+			try
+			{
+				EditorAssembly.EntryPoint.Invoke(null, new object[] { args });
+			}
+			finally
+			{
+				Application.Idle -= idle;
+			}
+			if (failure != null)
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failure).Throw();
+		}
+
+		private static T Find<T>(Form form, string name) where T : class
+		{
+			return form.Controls.Find(name, true).FirstOrDefault() as T
+				?? form.Controls.OfType<ToolStrip>().SelectMany(s => s.Items.Cast<ToolStripItem>()).FirstOrDefault(i => i.Name == name) as T;
+		}
+
+		private static void Click(Form form, string name)
+		{
+			Find<Button>(form, name).PerformClick();
+		}
+
+		private static void TypeHtml(Form form, string html)
+		{
+			Find<Control>(form, "txtTooltip").Controls.Find("html", true)[0].Text = html;
+		}
+
+		[Fact]
+		public void TooltipsAreCreatedEditedCancelledAndDeleted()
+		{
+			string path = Write("Tips.xml", "alpha", "beta");
+			Run(new[] { path }, form =>
+			{
+				ListBox list = Find<ListBox>(form, "lstTooltipKeys");
+				TextBox key = Find<TextBox>(form, "txtTooltipKey");
+				Button save = Find<Button>(form, "btnSave");
+				Assert.Equal("alpha", key.Text);
+
+				Click(form, "btnCreateNewTooltip");
+				key.Text = "";
+				Assert.False(save.Enabled);
+				key.Text = "alpha";
+				Assert.Equal(System.Drawing.Color.OrangeRed, key.ForeColor);
+				key.Text = "gamma";
+				Assert.Equal(System.Drawing.Color.Black, key.ForeColor);
+				Find<NumericUpDown>(form, "udWidth").Value = 300;
+				Find<RadioButton>(form, "btnWindow").Checked = true;
+				TypeHtml(form, "<b>g</b>");
+				Assert.True(save.Enabled);
+				save.PerformClick();
+				Assert.Equal(new[] { "alpha", "beta", "gamma" }, Keys(path));
+				Assert.Contains("<width>300</width>", File.ReadAllText(path));
+				Assert.Contains("<type>window</type>", File.ReadAllText(path));
+				Assert.Contains("&lt;b&gt;g&lt;/b&gt;", File.ReadAllText(path));
+
+				list.SelectedIndex = 1;
+				TypeHtml(form, "changed");
+				Click(form, "btnCancel");
+				Assert.Equal("Text of beta", Find<Control>(form, "txtTooltip").Controls.Find("html", true)[0].Text);
+
+				Click(form, "btnDeleteTooltip");
+				Assert.Equal("gamma", list.SelectedItem.ToString());
+				Assert.Equal(new[] { "alpha", "gamma" }, Keys(path));
+				Click(form, "btnDeleteTooltip");
+				Click(form, "btnDeleteTooltip");
+				Assert.False(File.Exists(path));
+			});
+		}
+
+		[Fact]
+		public void ListIsFilteredByKeyPrefix()
+		{
+			Run(new[] { Write("Tips.xml", "alpha", "beta", "betty") }, form =>
+			{
+				Find<TextBox>(form, "txtFilter").Text = "bet";
+				Assert.Equal(new[] { "beta", "betty" }, Find<ListBox>(form, "lstTooltipKeys").Items.Cast<object>().Select(i => i.ToString()).ToArray());
+			});
+		}
+
+		[Fact]
+		public void CultureBoxSwitchesToTheLocalizedFileAndDeletesIt()
+		{
+			string path = Write("Tips.xml", "alpha");
+			string german = Path.Combine(_Folder, "Tips.de.xml");
+			Run(new[] { path }, form =>
+			{
+				ToolStripComboBox cultures = Find<ToolStripComboBox>(form, "ddCulture");
+				cultures.SelectedItem = cultures.Items.Cast<object>().First(c => c.ToString() == "German");
+				Assert.Equal(0, Find<ListBox>(form, "lstTooltipKeys").Items.Count);
+				Click(form, "btnCreateNewTooltip");
+				Find<TextBox>(form, "txtTooltipKey").Text = "hallo";
+				Click(form, "btnSave");
+				Assert.Equal(new[] { "hallo" }, Keys(german));
+
+				cultures.SelectedIndex = 0;
+				Assert.Equal("alpha", Find<ListBox>(form, "lstTooltipKeys").Items[0].ToString());
+
+				cultures.SelectedItem = cultures.Items.Cast<object>().First(c => c.ToString() == "German");
+				Assert.Equal("hallo", Find<ListBox>(form, "lstTooltipKeys").Items[0].ToString());
+				Find<ToolStripButton>(form, "btnDeleteLocFile").PerformClick();
+				Assert.False(File.Exists(german));
+				Assert.True(File.Exists(path));
+			});
+		}
+
+		[Fact]
+		public void StartedAloneItOpensANamedFile()
+		{
+			string named = Path.Combine(_Folder, "New");
+			Run(new string[0], form =>
+			{
+				Assert.False(Find<GroupBox>(form, "grpTooltipList").Enabled);
+				Assert.False(Find<ToolStripComboBox>(form, "ddCulture").Enabled);
+				Assert.False(Find<Button>(form, "btnSetTooltipForControl").Visible);
+
+				Find<ToolStripButton>(form, "btnSelectFile").PerformClick();
+				Assert.True(Find<GroupBox>(form, "grpTooltipList").Enabled);
+				Assert.True(Find<ToolStripComboBox>(form, "ddCulture").Enabled);
+				Click(form, "btnCreateNewTooltip");
+				Find<TextBox>(form, "txtTooltipKey").Text = "first";
+				Click(form, "btnSave");
+			}, named);
+			Assert.Equal(new[] { "first" }, Keys(named + ".xml"));
+		}
+
+		[Fact]
+		public void ForAControlTheChosenKeyGoesToTheDesigner()
+		{
+			string path = Write("Tips.xml", "alpha", "beta");
+			Run(new[] { path }, form =>
+			{
+				Find<ListBox>(form, "lstTooltipKeys").SelectedIndex = 1;
+				Click(form, "btnSetTooltipForControl");
+			});
+			Assert.Equal("beta", global::VelroRio.TypeEditors.Repository.GetLastMessage());
+		}
+	}
+}
