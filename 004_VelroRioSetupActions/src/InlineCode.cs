@@ -21,8 +21,8 @@ namespace VelroRio.SetupActions
                 procStartInfo.CreateNoWindow = true;
                 procStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 procStartInfo.Arguments = arg;
-                Process.Start(procStartInfo);
-                Process currentProc = Process.GetCurrentProcess();
+                // Waits up to a second for the tool, so that the steps run in their order.
+                Process currentProc = Process.Start(procStartInfo);
                 currentProc.WaitForExit(1000);
                 System.Console.WriteLine("Processing sucefully '" + path + " " + arg + "'");
             }
