@@ -166,7 +166,7 @@ namespace Tests.Editor
 			{
 				ToolStripComboBox cultures = Find<ToolStripComboBox>(form, "ddCulture");
 				cultures.SelectedItem = cultures.Items.Cast<object>().First(c => c.ToString() == "German");
-				Assert.Equal(0, Find<ListBox>(form, "lstTooltipKeys").Items.Count);
+				Assert.Empty(Find<ListBox>(form, "lstTooltipKeys").Items);
 				Click(form, "btnCreateNewTooltip");
 				Find<TextBox>(form, "txtTooltipKey").Text = "hallo";
 				Click(form, "btnSave");
