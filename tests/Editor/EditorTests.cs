@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -213,6 +214,45 @@ namespace Tests.Editor
 				Click(form, "btnSetTooltipForControl");
 			});
 			Assert.Equal("beta", global::VelroRio.TypeEditors.Repository.GetLastMessage());
+		}
+
+		[Fact]
+		public void DesignersCallReturnsTheKeyChosenInTheInstalledEditor()
+		{
+			// Installed where the control's designer looks for it: Program Files\ElteDor\ToolTip
+			// (/ElteDor/ToolTip under Mono).
+			string install = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "/ElteDor/ToolTip";
+			Directory.CreateDirectory(install);
+			File.Copy(EditorAssembly.Location, Path.Combine(install, "ValtaNo.ToolTip.Editor.exe"), true);
+			string path = Write("Tips.xml", "alpha", "beta");
+
+			// The designer's process (see EditorHost); a user presses Alt+S (Select the tip for the
+			// control) in the editor's window.
+			ProcessStartInfo info = new ProcessStartInfo("timeout", "90 mono Tests.exe \"" + path + "\"");
+			info.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			using (Process designer = Process.Start(info))
+			using (Process user = Process.Start("timeout", "60 bash -c \"w=$(xdotool search --sync --name 'ValtaNo Tooltip editor' | head -1); sleep 1; xdotool windowfocus --sync $w key alt+s\""))
+			{
+				string key = designer.StandardOutput.ReadToEnd();
+				user.WaitForExit();
+				Assert.Equal("alpha", key.Trim());
+			}
+		}
+	}
+
+	/// <summary>
+	/// Stands for the designer's process: prints the key that ValtaNo's TooltipEditor.Show gives
+	/// for the file, as the Tooltip editor verb calls it. Its folder holds the editor's libraries.
+	/// </summary>
+	public static class EditorHost
+	{
+		[STAThread]
+		public static void Main(string[] args)
+		{
+			MethodInfo show = typeof(global::ValtaNo.WebControls.ToolTip).Assembly.GetType("ValtaNo.TypeEditors.TooltipEditor").GetMethod("Show", BindingFlags.Static | BindingFlags.NonPublic);
+			Console.WriteLine(show.Invoke(null, new object[] { args[0] }));
 		}
 	}
 }
