@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using System.ComponentModel.Design;
 using System.IO;
 using System.Web.UI.WebControls;
 using Tests.VelroRio;
@@ -12,19 +11,6 @@ namespace Tests.ValtaNo
 {
 	public class ToolTipDesignTimeTests
 	{
-		/// <summary>
-		/// As example/designer's container: its components find the designer host through their sites.
-		/// </summary>
-		private class DesignContainer : Container
-		{
-			private readonly IDesignerHost _Host = (IDesignerHost)new DesignSurface().GetService(typeof(IDesignerHost));
-
-			protected override object GetService(Type service)
-			{
-				return service == typeof(IDesignerHost) ? _Host : base.GetService(service);
-			}
-		}
-
 		[Fact]
 		public void PropertyListsComeFromTheHelpFileAndTheContainer()
 		{
@@ -33,7 +19,8 @@ namespace Tests.ValtaNo
 			Directory.SetCurrentDirectory(site);
 			try
 			{
-				DesignContainer container = new DesignContainer();
+				// example/designer's container: its components find the designer host through their sites.
+				global::DesignerExample.DesignContainer container = new global::DesignerExample.DesignContainer();
 				ToolTip tip = new ToolTip { ID = "ToolTip1", TipXmlFile = "~/help/ToolTips.xml" };
 				container.Add(tip, tip.ID);
 				container.Add(new XmlDataSource { ID = "HelpData" }, "HelpData");
