@@ -46,7 +46,8 @@ namespace Tests
 				}
 				catch (WebException e)
 				{
-					if (e.Response != null) return;
+					// nginx answers 502 until fastcgi-mono-server4 listens.
+					if (e.Response != null && ((HttpWebResponse)e.Response).StatusCode != HttpStatusCode.BadGateway) return;
 				}
 				Thread.Sleep(500);
 			}

@@ -45,7 +45,8 @@
     <vt:ToolTip ID="TipTop" runat="server" OpenTooltipTo="Top" TooltipText="Above the label." /></p>
 
   <p>From the help file (<%= System.Globalization.CultureInfo.CurrentCulture.Name %>):
-    <vt:ToolTip ID="TipXml" runat="server" Text="Welcome" TipXmlFile="~/help/ToolTips.xml" TipXmlKey="welcome" /></p>
+    <vt:ToolTip ID="TipXml" runat="server" Text="Welcome" TipXmlFile="~/help/ToolTips.xml" TipXmlKey="welcome" />
+    <vt:ToolTip ID="TipXmlInPage" runat="server" Text="Welcome, sent in the page" IsAjaxBehavior="false" TipXmlFile="~/help/ToolTips.xml" TipXmlKey="welcome" /></p>
 
   <p>Window:
     <vt:ToolTip ID="TipWindow" runat="server" Text="Open window" DisplayType="Window" WindowTitle="Window title" TooltipHeader="Window header"

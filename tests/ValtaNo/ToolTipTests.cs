@@ -78,9 +78,16 @@ namespace Tests.ValtaNo
 			Assert.Equal("", german[0]);
 			Assert.Equal("<img src=\"/help/info.png\" alt=\"info\"> <b>Willkommen</b> aus der Hilfedatei.", german[1]);
 
-			object[] english = Run("en-US", Step("hover", "#TipXml"), Step("wait", 600), Tip("TipXml"));
-			Assert.StartsWith("block| Welcome from the help file.|", (string)english[0]);
-			Assert.Equal(220 + 2, Box(english[0], 2)[2] - Box(english[0], 2)[0]);
+			// The mouse leaves before the answer comes: the answer fills the tip but does not show it.
+			object[] english = Run("en-US",
+				Eval("al_ToolTip_MouseOverHandler('TipXml', true); al_ToolTip_MouseOutHandler('TipXml', null, true)"), Step("wait", 600), Tip("TipXml"),
+				Step("hover", "#TipXml"), Step("wait", 200), Tip("TipXml"),
+				Eval("document.querySelector('#TipXmlInPage_tiptext img').src"));
+			Assert.StartsWith("none| Welcome from the help file.|", (string)english[1]);
+			Assert.StartsWith("block| Welcome from the help file.|", (string)english[2]);
+			Assert.Equal(220 + 2, Box(english[2], 2)[2] - Box(english[2], 2)[0]);
+			// Without AJAX the page holds the text, its image at the help file's folder.
+			Assert.Equal(_Site.BaseUrl + "help/info.png", english[3]);
 		}
 
 		[Fact]
@@ -97,13 +104,18 @@ namespace Tests.ValtaNo
 		[Fact]
 		public void AssociatedControlShowsTheTipOnFocusAndF1()
 		{
+			// F1 with the focus in the box and the tip hidden; a click into the box keeps the tip that its focus shows.
 			object[] r = Run("en-US",
-				Step("click", "#Name"), Step("wait", 300), Tip("TipName"),
+				Step("click", "#Name"), Step("wait", 400), Tip("TipName"),
+				Step("mouse", 5, 600), Step("wait", 600), Tip("TipName"),
+				Step("press", "#Name", "F1"), Step("wait", 300), Tip("TipName"),
 				Step("press", "#Name", "Tab"), Step("wait", 600), Tip("TipName"),
-				Step("press", "#Name", "F1"), Step("wait", 300), Tip("TipName"));
+				Step("click", "#Name"), Step("wait", 400), Tip("TipName"));
 			Assert.StartsWith("block|Type your name.|", (string)r[0]);
 			Assert.StartsWith("none|", (string)r[1]);
 			Assert.StartsWith("block|", (string)r[2]);
+			Assert.StartsWith("none|", (string)r[3]);
+			Assert.StartsWith("block|", (string)r[4]);
 		}
 
 		[Fact]

@@ -16,7 +16,7 @@ namespace Tests.VelroRio
 		[Fact]
 		public void ImageTagRendersItsAttributesAtDesignTime()
 		{
-			ImageTag tag = new ImageTag(null, "~/img/a.gif", "A b", ImageAlign.Left, Unit.Pixel(10), Unit.Percentage(50), Unit.Empty, Unit.Pixel(2), Unit.Empty);
+			ImageTag tag = new ImageTag(null, "~/img/a.gif", "say \"hi\" & go", ImageAlign.Left, Unit.Pixel(10), Unit.Percentage(50), Unit.Empty, Unit.Pixel(2), Unit.Empty);
 			tag.CssClass = "pic";
 			tag.AddAttribute("id", "i1");
 			tag.AddAttribute("title", "");
@@ -24,7 +24,7 @@ namespace Tests.VelroRio
 			StringWriter output = new StringWriter();
 			tag.Render(new HtmlTextWriter(output));
 
-			Assert.Equal("<img src=\"" + DesignTimeUtil.MapFile("~/img/a.gif") + "\" align=\"Left\" alt=\"A b\" border=\"0\" width=\"10\" height=\"50%\" hspace=\"2\" vspace=\"0\" class=\"pic\" id=\"i1\" />", output.ToString());
+			Assert.Equal("<img src=\"" + DesignTimeUtil.MapFile("~/img/a.gif") + "\" align=\"Left\" alt=\"say &quot;hi&quot; &amp; go\" border=\"0\" width=\"10\" height=\"50%\" hspace=\"2\" vspace=\"0\" class=\"pic\" id=\"i1\" />", output.ToString());
 			Assert.Equal(Path.Combine(Directory.GetCurrentDirectory(), "img", "a.gif"), DesignTimeUtil.MapFile("~/img/a.gif"));
 			Assert.Equal("http://x/b.gif", ADControl.ResolveUrl(null, "http://x/b.gif"));
 		}

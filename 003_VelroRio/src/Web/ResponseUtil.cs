@@ -6,12 +6,12 @@ namespace VelroRio.Web
 	public static class ResponseUtil
 	{
 		/// <summary>
-		/// Writes name="value" only when the value is not null or empty.
+		/// Writes name="value", the value HTML-encoded, only when the value is not null or empty.
 		/// </summary>
 		public static void RenderNotEmptyAttr(HtmlTextWriter writer, string name, string value)
 		{
 			if (!string.IsNullOrEmpty(value))
-				writer.WriteAttribute(name, value);
+				writer.WriteAttribute(name, value, true);
 		}
 
 		/// <summary>

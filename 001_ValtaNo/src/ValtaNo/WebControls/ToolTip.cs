@@ -976,7 +976,7 @@ namespace ValtaNo.WebControls
                 if (BrowserUtil.IsIE)
                     oTextCtrlAttrs.Add("onhelp", "return " + GetClickHandler() + "");
                 else
-                    oTextCtrlAttrs.Add("onkeydown", "if (event.keyCode == 112) {return (" + GetClickHandler() + ");}");
+                    oTextCtrlAttrs.Add("onkeydown", "if (event.keyCode == 112) {return " + GetClickHandler() + "}");
             }
             else
             {
@@ -1346,7 +1346,7 @@ namespace ValtaNo.WebControls
 
                 if (doc != null)
                 {
-                    TipText = GetXmlAttribute(doc, "text");
+                    TipText = ConvertImageSourcesToSitePath(GetXmlAttribute(doc, "text"));
                     string height1 = GetXmlAttribute(doc, "height");
                     string width1 = GetXmlAttribute(doc, "width");
                     if (!string.IsNullOrEmpty(height1))

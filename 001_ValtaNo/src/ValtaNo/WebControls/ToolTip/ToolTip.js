@@ -42,6 +42,8 @@ function al_ToolTip() {
     this.popup = null;
     this.isShown = false;
     this.isTextLoaded = false;
+    this.isTextRequested = false;
+    this.isWanted = false;
     this.hideTimer = null;
     this.window = null;
 }
@@ -102,7 +104,7 @@ al_ToolTip.prototype.render = function () {
     // A click elsewhere closes a tip that stays open on mouse out.
     al_addEvent(document, "click", function (e) {
         var label = document.getElementById(self.id);
-        if (self.isShown && !popup.contains(e.target) && !(label && label.contains(e.target)))
+        if (self.isShown && !self.closeWhenMouseOut && !popup.contains(e.target) && !(label && label.contains(e.target)))
             self.hide();
     });
 };
@@ -131,12 +133,13 @@ al_ToolTip.prototype.raise = function (functionName) {
 };
 
 // With AJAX behaviour the text comes through the page callback the first time it is needed; true
-// while it is on its way (al_TooltipGetText then shows it).
+// while it is on its way (al_TooltipGetText then shows it, if it is still wanted).
 al_ToolTip.prototype.requestText = function () {
     if (!this.callBackFunction || this.isTextLoaded)
         return false;
-    this.isTextLoaded = true;
-    this.callBackFunction();
+    if (!this.isTextRequested)
+        this.callBackFunction();
+    this.isTextRequested = this.isWanted = true;
     return true;
 };
 
@@ -167,6 +170,7 @@ al_ToolTip.prototype.show = function () {
 
 al_ToolTip.prototype.hide = function () {
     this.cancelHide();
+    this.isWanted = false;
     if (!this.isShown)
         return;
     al_HidePopUp(this.popup);
@@ -177,6 +181,7 @@ al_ToolTip.prototype.hide = function () {
 al_ToolTip.prototype.hideLater = function () {
     var self = this;
     this.cancelHide();
+    this.isWanted = false;
     this.hideTimer = window.setTimeout(function () { self.hide(); }, 300);
 };
 
@@ -271,11 +276,12 @@ function al_TooltipGetText(result, context) {
     if (!tip)
         return;
     tip.tipText = result;
+    tip.isTextLoaded = true;
     tip.setPart(tip.textPart, result);
-    if (tip.tipTypePopup)
-        tip.show();
-    else
+    if (!tip.tipTypePopup)
         tip.writeWindow();
+    else if (tip.isWanted)
+        tip.show();
 }
 
 function al_CallBackError(message, context) {
