@@ -26,16 +26,16 @@ namespace Tests.Editor
 		private string Write(string name, params string[] keys)
 		{
 			string path = Path.Combine(_Folder, name);
-			// Laid out as the editor writes its files: the reader relies on the white space between tooltips.
-			File.WriteAllText(path, "<root>\n" + string.Concat(keys.Select(k => "<tooltip><key>" + k + "</key><type>popup</type><width>200</width><height>150</height><text>Text of " + k + "</text></tooltip>\n")) + "</root>");
+			// Compact, without white space between elements, and each tooltip a size of its own.
+			File.WriteAllText(path, "<root>" + string.Concat(keys.Select((k, i) => "<tooltip><key>" + k + "</key><type>popup</type><width>" + (210 + 10 * i) + "</width><height>" + (100 + 50 * i) + "</height><text>Text of " + k + "</text></tooltip>")) + "</root>");
 			return path;
 		}
 
-		private static string[] Keys(string path)
+		private static string[] Keys(string path, string element = "key")
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load(path);
-			return doc.SelectNodes("/root/tooltip/key").Cast<XmlNode>().Select(n => n.InnerText).ToArray();
+			return doc.SelectNodes("/root/tooltip/" + element).Cast<XmlNode>().Select(n => n.InnerText).ToArray();
 		}
 
 		/// <summary>
@@ -151,11 +151,21 @@ namespace Tests.Editor
 		[Fact]
 		public void ListIsFilteredByKeyPrefix()
 		{
-			Run(new[] { Write("Tips.xml", "alpha", "beta", "betty") }, form =>
+			// Opening, selecting and the cultures that the editor goes through at its start leave every tooltip as it was.
+			string path = Write("Tips.xml", "alpha", "beta", "betty");
+			string french = Write("Tips.fr.xml", "deux", "un");
+			Run(new[] { path }, form =>
 			{
+				ListBox list = Find<ListBox>(form, "lstTooltipKeys");
+				Assert.Equal(new[] { "alpha", "beta", "betty" }, list.Items.Cast<object>().Select(i => i.ToString()).ToArray());
+				list.SelectedIndex = 2;
+				list.SelectedIndex = 1;
+				Assert.Equal("beta", list.SelectedItem.ToString());
 				Find<TextBox>(form, "txtFilter").Text = "bet";
-				Assert.Equal(new[] { "beta", "betty" }, Find<ListBox>(form, "lstTooltipKeys").Items.Cast<object>().Select(i => i.ToString()).ToArray());
+				Assert.Equal(new[] { "beta", "betty" }, list.Items.Cast<object>().Select(i => i.ToString()).ToArray());
 			});
+			Assert.Equal(new[] { "100", "150", "200" }, Keys(path, "height"));
+			Assert.Equal(new[] { "100", "150" }, Keys(french, "height"));
 		}
 
 		[Fact]
@@ -219,17 +229,22 @@ namespace Tests.Editor
 		[Fact]
 		public void DesignersCallReturnsTheKeyChosenInTheInstalledEditor()
 		{
-			// Installed where the control's designer looks for it: Program Files\ElteDor\ToolTip
-			// (/ElteDor/ToolTip under Mono).
+			// The editor's build output, installed where the control's designer looks for it:
+			// Program Files\ElteDor\ToolTip (/ElteDor/ToolTip under Mono).
 			string install = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "/ElteDor/ToolTip";
 			Directory.CreateDirectory(install);
-			File.Copy(EditorAssembly.Location, Path.Combine(install, "ValtaNo.ToolTip.Editor.exe"), true);
+			foreach (string file in Directory.GetFiles(Path.Combine(SiteFixture.Root, "002_ValtaNo", "src", "TooltipEditor", "bin", "Debug", "net48")))
+				File.Copy(file, Path.Combine(install, Path.GetFileName(file)), true);
 			string path = Write("Tips.xml", "alpha", "beta");
 
-			// The designer's process (see EditorHost); a user presses Alt+S (Select the tip for the
-			// control) in the editor's window.
+			// The designer's process (see EditorHost), from a folder with the control's libraries and
+			// nothing of the editor; a user presses Alt+S (Select the tip for the control) in the editor's window.
+			string host = Path.Combine(_Folder, "designer");
+			Directory.CreateDirectory(host);
+			foreach (string file in new[] { "Tests.exe", "xunit.core.dll", "xunit.abstractions.dll", "ValtaNo.ToolTip.dll", "VelroRio.dll" })
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(host, file));
 			ProcessStartInfo info = new ProcessStartInfo("timeout", "90 mono Tests.exe \"" + path + "\"");
-			info.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
+			info.WorkingDirectory = host;
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;
 			using (Process designer = Process.Start(info))
@@ -244,7 +259,7 @@ namespace Tests.Editor
 
 	/// <summary>
 	/// Stands for the designer's process: prints the key that ValtaNo's TooltipEditor.Show gives
-	/// for the file, as the Tooltip editor verb calls it. Its folder holds the editor's libraries.
+	/// for the file, as the Tooltip editor verb calls it.
 	/// </summary>
 	public static class EditorHost
 	{

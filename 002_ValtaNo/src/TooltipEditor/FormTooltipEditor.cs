@@ -665,8 +665,10 @@ namespace ValtaNo.TooltipEditor
         {
             if (this.HasActiveTooltip)
             {
-                this.ActiveTooltip.Height = Convert.ToInt32(this.udHeight.Value);
-                this.ActiveTooltip.Width = Convert.ToInt32(this.udWidth.Value);
+                // Only the box that changed: filling the boxes from a tooltip must not give it
+                // the other box's old value.
+                if (sender == this.udHeight) this.ActiveTooltip.Height = Convert.ToInt32(this.udHeight.Value);
+                else this.ActiveTooltip.Width = Convert.ToInt32(this.udWidth.Value);
             }
             this.CheckEnableds();
         }
@@ -1176,7 +1178,7 @@ namespace ValtaNo.TooltipEditor
                 // The file must be a "root" element holding "tooltip" children. Any other start
                 // throws an XmlException, which this method does not catch.
                 xtr.ReadStartElement("root");
-                while (xtr.ReadToNextSibling("tooltip"))
+                while (xtr.IsStartElement("tooltip"))
                 {
                     ALTooltip cls = new ALTooltip();
                     cls.ReadXML(ref xtr);

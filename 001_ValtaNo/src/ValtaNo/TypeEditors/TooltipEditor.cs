@@ -20,11 +20,13 @@ namespace ValtaNo.TypeEditors
 
             try
             {
-                domain = AppDomain.CreateDomain("ToolTip Editor");
+                // The editor's own folder is the domain's base, where its libraries are found.
+                AppDomainSetup setup = new AppDomainSetup();
+                setup.ApplicationBase = Environment.GetFolderPath(
+                               Environment.SpecialFolder.ProgramFiles) + @"\ElteDor\ToolTip";
+                domain = AppDomain.CreateDomain("ToolTip Editor", null, setup);
 
-                dll = Environment.GetFolderPath(
-                               Environment.SpecialFolder.ProgramFiles) + 
-                               @"\ElteDor\ToolTip\ValtaNo.ToolTip.Editor.exe";
+                dll = setup.ApplicationBase + @"\ValtaNo.ToolTip.Editor.exe";
                
                 domain.ExecuteAssembly(
                                dll,
