@@ -12,7 +12,7 @@ namespace Microsoft.ConsultingServices.HtmlEditor
 {
     public enum NavigateActionOption
     {
-        Default, NewWindow, SameWindow
+        NewWindow
     }
 
     public class HtmlEditorControl : UserControl
@@ -63,11 +63,10 @@ namespace Microsoft.ConsultingServices.HtmlEditor
         }
 
         /// <summary>
-        /// The HTML's text without its tags.
+        /// Sets the HTML to the text, encoded.
         /// </summary>
         public string InnerText
         {
-            get { return WebUtility.HtmlDecode(Regex.Replace(InnerHtml, "<[^>]*>", string.Empty)); }
             set { InnerHtml = WebUtility.HtmlEncode(value); }
         }
 

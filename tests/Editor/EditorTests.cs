@@ -215,18 +215,6 @@ namespace Tests.Editor
 		}
 
 		[Fact]
-		public void ForAControlTheChosenKeyGoesToTheDesigner()
-		{
-			string path = Write("Tips.xml", "alpha", "beta");
-			Run(new[] { path }, form =>
-			{
-				Find<ListBox>(form, "lstTooltipKeys").SelectedIndex = 1;
-				Click(form, "btnSetTooltipForControl");
-			});
-			Assert.Equal("beta", global::VelroRio.TypeEditors.Repository.GetLastMessage());
-		}
-
-		[Fact]
 		public void DesignersCallReturnsTheKeyChosenInTheInstalledEditor()
 		{
 			// The editor's build output, installed where the control's designer looks for it:

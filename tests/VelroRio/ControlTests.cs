@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using VelroRio.Drawing;
 using VelroRio.TypeEditors;
 using VelroRio.TypeEditors.ClientSideEvents;
-using VelroRio.Web;
 using VelroRio.Web.Controls;
 using Xunit;
 
@@ -24,8 +23,7 @@ namespace Tests.VelroRio
 			StringWriter output = new StringWriter();
 			tag.Render(new HtmlTextWriter(output));
 
-			Assert.Equal("<img src=\"" + DesignTimeUtil.MapFile("~/img/a.gif") + "\" align=\"Left\" alt=\"say &quot;hi&quot; &amp; go\" border=\"0\" width=\"10\" height=\"50%\" hspace=\"2\" vspace=\"0\" class=\"pic\" id=\"i1\" />", output.ToString());
-			Assert.Equal(Path.Combine(Directory.GetCurrentDirectory(), "img", "a.gif"), DesignTimeUtil.MapFile("~/img/a.gif"));
+			Assert.Equal("<img src=\"" + Path.Combine(Directory.GetCurrentDirectory(), "img", "a.gif") + "\" align=\"Left\" alt=\"say &quot;hi&quot; &amp; go\" border=\"0\" width=\"10\" height=\"50%\" hspace=\"2\" vspace=\"0\" class=\"pic\" id=\"i1\" />", output.ToString());
 			Assert.Equal("http://x/b.gif", ADControl.ResolveUrl(null, "http://x/b.gif"));
 		}
 
@@ -44,7 +42,7 @@ namespace Tests.VelroRio
 			Assert.Equal("alp_Label_onClick_tip1", click.FunctionName);
 			Assert.Equal("var id = 'tip1'; if (alp_Label_onClick_tip1(event, {ClientID : 'tip1', UniqueID: 'tip1'}) == false) {return false;};", click.GetFunctionExecutionScript());
 			Assert.Equal("\r\n function alp_Label_onClick_tip1(event, args) {\r\nreturn args.ClientID != '</script>';\r\n}", click.GetFunctionText());
-			Assert.Equal("x(\\\"a\\\\b\\n<\\/script>\\')", TextUtilOf("x(\"a\\b\n</script>')"));
+			Assert.Equal("x(\\\"a\\\\b\\n<\\/script>\\')", global::VelroRio.Text.TextUtil.EncodeForScript("x(\"a\\b\n</script>')"));
 			Assert.StartsWith("<script type=\"text/javascript\">\r\n", events.GetScriptBlock());
 			Assert.Contains(click.GetFunctionText(), events.GetScriptBlock());
 
@@ -52,11 +50,6 @@ namespace Tests.VelroRio
 			events.onBeforeChange.Text = "a();";
 			events.WriteAllUnrenderdAttribues(new HtmlTextWriter(output));
 			Assert.Equal(" onBeforeChange=\"; if (alp_Label_onBeforeChange_tip1(event, {ClientID : 'tip1', UniqueID: 'tip1'}) == false) {return false;};\"", output.ToString());
-		}
-
-		private static string TextUtilOf(string text)
-		{
-			return global::VelroRio.Text.TextUtil.EncodeForScript(text);
 		}
 
 		public class Settings

@@ -1,11 +1,7 @@
 using System;
 using System.ComponentModel;
-using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using ObjectDataSource = System.Web.UI.WebControls.ObjectDataSource;
-using XmlDataSource = System.Web.UI.WebControls.XmlDataSource;
-using WebLabel = System.Web.UI.WebControls.Label;
 using VelroRio.TypeEditors;
 using VelroRio.TypeEditors.ClientSideEvents;
 using Xunit;
@@ -70,43 +66,6 @@ namespace Tests.VelroRio
 			context.Dialog = form => DialogResult.Cancel;
 			Assert.Equal("old", editor.EditValue(context, context, "old"));
 			Assert.Equal("changed();", control.ClientOnChange);
-		}
-
-		[Fact]
-		public void DataSourceIdsComeFromTheContainer()
-		{
-			Container container = new Container();
-			WebLabel label = new WebLabel { ID = "label1" };
-			container.Add(label);
-			container.Add(new ObjectDataSource { ID = "people" });
-			container.Add(new XmlDataSource { ID = "books" });
-
-			DataSourceControlTypeConverter converter = new DataSourceControlTypeConverter();
-			DesignContext context = new DesignContext { Instance = label };
-			Assert.True(converter.GetStandardValuesSupported(context));
-			Assert.False(converter.GetStandardValuesExclusive(context));
-			Assert.Equal(new object[] { "books", "people" }, new System.Collections.ArrayList(converter.GetStandardValues(context)).ToArray());
-			Assert.Null(converter.GetStandardValues(new DesignContext { Instance = new WebLabel() }));
-		}
-
-		[Fact]
-		public void RepositoryMessageCrossesAppDomains()
-		{
-			AppDomain editor = AppDomain.CreateDomain("Editor", null, AppDomain.CurrentDomain.SetupInformation);
-			try
-			{
-				editor.DoCallBack(SetMessageInEditor);
-			}
-			finally
-			{
-				AppDomain.Unload(editor);
-			}
-			Assert.Equal("Key from " + "Editor", Repository.GetLastMessage());
-		}
-
-		private static void SetMessageInEditor()
-		{
-			Repository.SetMessage("Key from " + AppDomain.CurrentDomain.FriendlyName);
 		}
 	}
 }

@@ -1,12 +1,12 @@
-// Drives Debian's headless Chromium through playwright-core:  node drive.js URL STEPS_JSON [SCREENSHOT.png]
+// Drives Debian's headless Chromium through playwright-core:  node drive.js URL STEPS_JSON
 // STEPS_JSON is an array of steps: ["hover", selector], ["click", selector], ["press", selector, key],
 // ["mouse", x, y], ["wait", ms], ["eval", expression], ["clickPopup", selector] (clicks, then the
-// steps after it act on the window that the click opened), ["goto", url].
-// Prints a JSON array of the eval results; a screenshot of the last page is taken when a path is given.
+// steps after it act on the window that the click opened).
+// Prints a JSON array of the eval results.
 const { chromium } = require("playwright-core");
 
 (async () => {
-  const [url, stepsJson, screenshot] = process.argv.slice(2);
+  const [url, stepsJson] = process.argv.slice(2);
   const browser = await chromium.launch({
     executablePath: "/usr/bin/chromium",
     args: ["--no-sandbox", "--disable-gpu", "--disable-quic", "--no-first-run", "--disable-background-networking",
@@ -23,7 +23,6 @@ const { chromium } = require("playwright-core");
       else if (action === "press") await page.press(a, b);
       else if (action === "mouse") await page.mouse.move(a, b);
       else if (action === "wait") await page.waitForTimeout(a);
-      else if (action === "goto") await page.goto(a);
       else if (action === "eval") results.push(await page.evaluate(a));
       else if (action === "clickPopup") {
         const [popup] = await Promise.all([page.waitForEvent("popup"), page.click(a)]);
@@ -32,7 +31,6 @@ const { chromium } = require("playwright-core");
       }
       else throw new Error("unknown step " + action);
     }
-    if (screenshot) await page.screenshot({ path: screenshot });
     console.log(JSON.stringify(results));
   } finally {
     await browser.close();
