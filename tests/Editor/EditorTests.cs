@@ -124,6 +124,7 @@ namespace Tests.Editor
 				Assert.Equal(System.Drawing.Color.OrangeRed, key.ForeColor);
 				key.Text = "gamma";
 				Assert.Equal(System.Drawing.Color.Black, key.ForeColor);
+				Assert.True(key.Enabled);
 				Find<NumericUpDown>(form, "udWidth").Value = 300;
 				Find<RadioButton>(form, "btnWindow").Checked = true;
 				TypeHtml(form, "<b>g</b>");
@@ -151,7 +152,7 @@ namespace Tests.Editor
 		[Fact]
 		public void ListIsFilteredByKeyPrefix()
 		{
-			// Opening, selecting and the cultures that the editor goes through at its start leave every tooltip as it was.
+			// Opening and selecting leave every tooltip as it was; deleting the last row that the filter shows keeps the hidden ones.
 			string path = Write("Tips.xml", "alpha", "beta", "betty");
 			string french = Write("Tips.fr.xml", "deux", "un");
 			Run(new[] { path }, form =>
@@ -163,8 +164,11 @@ namespace Tests.Editor
 				Assert.Equal("beta", list.SelectedItem.ToString());
 				Find<TextBox>(form, "txtFilter").Text = "bet";
 				Assert.Equal(new[] { "beta", "betty" }, list.Items.Cast<object>().Select(i => i.ToString()).ToArray());
+				Find<TextBox>(form, "txtFilter").Text = "al";
+				Click(form, "btnDeleteTooltip");
 			});
-			Assert.Equal(new[] { "100", "150", "200" }, Keys(path, "height"));
+			Assert.Equal(new[] { "beta", "betty" }, Keys(path));
+			Assert.Equal(new[] { "150", "200" }, Keys(path, "height"));
 			Assert.Equal(new[] { "100", "150" }, Keys(french, "height"));
 		}
 
@@ -192,6 +196,10 @@ namespace Tests.Editor
 				Assert.False(File.Exists(german));
 				Assert.True(File.Exists(path));
 			});
+
+			// Opened with a language's file, the editor shows that file.
+			Write("Tips.de.xml", "hallo");
+			Run(new[] { german }, form => Assert.Equal("hallo", Find<ListBox>(form, "lstTooltipKeys").Items[0].ToString()));
 		}
 
 		[Fact]

@@ -115,7 +115,8 @@ namespace ValtaNo.TooltipEditor {
         }
 
         public override int GetHashCode() {
-            return base.GetHashCode();
+            // From the same fields as Equals, so equal tooltips hash alike.
+            return (this._key + "\n" + this._type + "\n" + this._width + "\n" + this._height + "\n" + this._text).GetHashCode();
         }
 
         #region IComparable Members

@@ -763,7 +763,7 @@ namespace ValtaNo.TooltipEditor
                     // save creates it.
                     if (File.Exists(this.CurrentFilePath)) this.LoadFromXML();
                 }
-                catch (ApplicationException ex)
+                catch (Exception ex)
                 {
                     MessageBox.Show(ex.Message, ex.Source, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
                 }
@@ -966,10 +966,10 @@ namespace ValtaNo.TooltipEditor
                         else
                         {
                             this.lstTooltipKeys.SelectedIndex = -1;
-                            // When no rows remain, the file is deleted instead of being written;
-                            // clearing the fields writes it once more, so that comes first.
+                            // Clearing the fields writes the file once more; when no tooltips remain,
+                            // not even ones the filter hides, it is deleted instead.
                             this.SetTTFSettings();
-                            if (File.Exists(this.CurrentFilePath)) File.Delete(this.CurrentFilePath);
+                            if (this.Tooltips.Count == 0 && File.Exists(this.CurrentFilePath)) File.Delete(this.CurrentFilePath);
                         }
                     }
                 }
@@ -1064,8 +1064,10 @@ namespace ValtaNo.TooltipEditor
             }
             Array.Sort(tci);
             Array.Reverse(tci);
-            foreach (TipCultureInfo tcigigi in tci) this.ddCulture.SelectedIndex = this.ddCulture.Items.Add(tcigigi);
-            this.ddCulture.SelectedIndex = 0;
+            foreach (TipCultureInfo tcigigi in tci) this.ddCulture.Items.Add(tcigigi);
+            // Selecting runs the culture handler, which rewrites the path: a given file's culture
+            // is selected by SelectCultureFromList instead.
+            if (!this.IsFileSelected) this.ddCulture.SelectedIndex = 0;
         }
 
         #endregion private void FillCultureInfoList()
@@ -1079,8 +1081,9 @@ namespace ValtaNo.TooltipEditor
             // Save needs unsaved changes and a non-empty key.
             this.btnSave.Enabled = this.HasActiveTooltip && !this.ActiveTooltip.Equals(this.TipBackUpCopy) && !string.IsNullOrEmpty(this.txtTooltipKey.Text);
             this.btnCancel.Enabled = this.HasActiveTooltip && !this.ActiveTooltip.Equals(this.TipBackUpCopy);
-            // The key box is locked while there are changes that can be saved.
-            this.txtTooltipKey.Enabled = !this.btnSave.Enabled;
+            // The key box is locked while there are changes that can be saved, except for a new
+            // tooltip, whose key is typed before its first save.
+            this.txtTooltipKey.Enabled = !this.btnSave.Enabled || this.TipBackUpCopy == null;
         }
 
         #endregion private void CheckEnableds()
@@ -1173,19 +1176,25 @@ namespace ValtaNo.TooltipEditor
                 this.Tooltips.Clear();
                 this.lstTooltipKeys.Items.Clear();
                 XmlTextReader xtr = new XmlTextReader(this.CurrentFilePath);
-                // No external resources such as DTDs are fetched while reading.
-                xtr.XmlResolver = null;
-                // The file must be a "root" element holding "tooltip" children. Any other start
-                // throws an XmlException, which this method does not catch.
-                xtr.ReadStartElement("root");
-                while (xtr.IsStartElement("tooltip"))
+                try
                 {
-                    ALTooltip cls = new ALTooltip();
-                    cls.ReadXML(ref xtr);
-                    this.Tooltips.Add(cls);
+                    // No external resources such as DTDs are fetched while reading.
+                    xtr.XmlResolver = null;
+                    // The file must be a "root" element holding "tooltip" children. Any other start
+                    // throws an XmlException, which this method does not catch.
+                    xtr.ReadStartElement("root");
+                    while (xtr.IsStartElement("tooltip"))
+                    {
+                        ALTooltip cls = new ALTooltip();
+                        cls.ReadXML(ref xtr);
+                        this.Tooltips.Add(cls);
+                    }
+                    xtr.ReadEndElement();
                 }
-                xtr.ReadEndElement();
-                xtr.Close();
+                finally
+                {
+                    xtr.Close();
+                }
                 foreach (ALTooltip t in this.Tooltips) if (t.Key.StartsWith(this.txtFilter.Text)) this.lstTooltipKeys.Items.Add(t);
                 // Selecting the first row runs the list handler, which fills the editor.
                 if (this.lstTooltipKeys.Items.Count > 0) this.lstTooltipKeys.SelectedIndex = 0;
