@@ -21,9 +21,9 @@ namespace VelroRio.SetupActions
                 procStartInfo.CreateNoWindow = true;
                 procStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 procStartInfo.Arguments = arg;
-                // Waits up to a second for the tool, so that the steps run in their order.
+                // Waits for the tool to finish, so that the steps run in their order.
                 Process currentProc = Process.Start(procStartInfo);
-                currentProc.WaitForExit(1000);
+                currentProc.WaitForExit();
                 System.Console.WriteLine("Processing sucefully '" + path + " " + arg + "'");
             }
             catch (System.ComponentModel.Win32Exception ex)
