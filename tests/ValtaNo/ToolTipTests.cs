@@ -11,13 +11,15 @@ namespace Tests.ValtaNo
 	/// <summary>
 	/// The ToolTip control on example/site's pages, in headless Chromium.
 	/// </summary>
-	public class ToolTipTests : IClassFixture<ExampleSiteFixture>
+	public class ToolTipTests : IClassFixture<ExampleSiteFixture>, IClassFixture<SiteFixture>
 	{
 		private readonly ExampleSiteFixture _Site;
+		private readonly SiteFixture _TestSite;
 
-		public ToolTipTests(ExampleSiteFixture site)
+		public ToolTipTests(ExampleSiteFixture site, SiteFixture testSite)
 		{
 			_Site = site;
+			_TestSite = testSite;
 		}
 
 		private object[] Run(string locale, params object[][] steps)
@@ -88,6 +90,11 @@ namespace Tests.ValtaNo
 			Assert.Equal(220 + 2, Box(english[2], 2)[2] - Box(english[2], 2)[0]);
 			// Without AJAX the page holds the text, its image at the help file's folder.
 			Assert.Equal(_Site.BaseUrl + "help/info.png", english[3]);
+
+			// A hand-written help file whose first tooltip has no size: the size comes from the tooltip of the key.
+			string page = _TestSite.Get("Tip.aspx");
+			Assert.Contains("al_ToolTip_Tip.tipHeight = 180;", page);
+			Assert.Contains("al_ToolTip_Tip.tipWidth = 210;", page);
 		}
 
 		[Fact]

@@ -14,7 +14,7 @@ namespace ValtaNo.TypeEditors
         {
             // The editor runs in its own AppDomain; the call blocks until the editor program
             // exits.
-            AppDomain domain;
+            AppDomain domain = null;
             string dll;
             string lastCode;
 
@@ -36,12 +36,17 @@ namespace ValtaNo.TypeEditors
                 // The chosen key is read back from Repository after the editor returns.
                 lastCode = Repository.GetLastMessage();
             }
-            catch
+            catch (Exception ex)
             {
-                // Any failure, including a missing editor executable, shows this message and
-                // yields an empty key.
-                System.Windows.Forms.MessageBox.Show("The Tooltip Editor is not finded.");
+                // Any failure shows a message and yields an empty key; a missing editor executable
+                // shows this one.
+                System.Windows.Forms.MessageBox.Show(ex is System.IO.FileNotFoundException ? "The Tooltip Editor is not finded." : ex.Message);
                 lastCode = "";
+            }
+            finally
+            {
+                // The editor's domain and the assemblies it loaded are released.
+                if (domain != null) AppDomain.Unload(domain);
             }
             return lastCode;
         }

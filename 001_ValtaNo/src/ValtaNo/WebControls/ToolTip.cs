@@ -862,14 +862,14 @@ namespace ValtaNo.WebControls
         /// <summary>
         /// Looks for the first data item whose DataKeyField value equals TipXmlKey exactly, with
         /// case counted, and copies the mapped fields from it; later matches are ignored. If
-        /// DataKeyField is empty, nothing is copied. If no row matches, the current values stay as
+        /// DataKeyField is empty or there is no data, nothing is copied. If no row matches, the current values stay as
         /// they are.
         /// </summary>
         protected override void PerformDataBinding(IEnumerable dataSource)
         {
             base.PerformDataBinding(dataSource);
 
-            if (string.IsNullOrEmpty(DataKeyField)) return;
+            if (string.IsNullOrEmpty(DataKeyField) || dataSource == null) return;
 
             foreach (object dataItem in dataSource)
             {
@@ -1044,8 +1044,8 @@ namespace ValtaNo.WebControls
         }
 
         /// <summary>
-        /// Returns the named child element of the first /root/tooltip node whose key matches
-        /// TipXmlKey. The match ignores case, for example "Name" matches "name". Carriage returns
+        /// Returns the named child element of the first /root/tooltip node that has it and whose key
+        /// matches TipXmlKey. The match ignores case, for example "Name" matches "name". Carriage returns
         /// and line feeds are stripped so the value fits in one script line. Returns empty if
         /// nothing matches.
         /// </summary>
@@ -1068,13 +1068,12 @@ namespace ValtaNo.WebControls
                     "ClientID "
                     + this.ClientID
                     + " "
-                    + nodeList[i]["key"].InnerXml
+                    + nodeList[i]["key"]?.InnerXml
                     + " key ="
                     + key
                     );
-                DebugUtil.TraceWarn((nodeList[i]["key"].InnerXml.ToLower() == key).ToString());
-                // If a tooltip node lacks the requested child element, the whole search ends with
-                // empty instead of going on to later nodes.
+                DebugUtil.TraceWarn((nodeList[i]["key"]?.InnerXml.ToLower() == key).ToString());
+                // A tooltip node that lacks the key or the requested child element is passed over.
                 try
                 {
                     k = nodeList[i]["key"].InnerXml.ToLower();
@@ -1082,7 +1081,7 @@ namespace ValtaNo.WebControls
                 }
                 catch
                 {
-                    return string.Empty;
+                    continue;
                 }
                 if (k == key)
                 {
