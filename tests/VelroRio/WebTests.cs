@@ -85,7 +85,9 @@ namespace Tests.VelroRio
 		[Fact]
 		public void ExceptionMessageCarriesTheRequest()
 		{
-			Assert.Equal("boom\r\n---------------------------- \r\n", new global::VelroRio.Web.WebException("boom").Message);
+			Assert.StartsWith("boom\r\n---------------------------- \r\n \r\n--------------\r\nMessage: boom", new global::VelroRio.Web.WebException("boom").Message);
+			// Outside a request, as in a background job, the wrapped exception is still told.
+			Assert.Contains("InnerException: \r\nMessage: inner", global::VelroRio.Web.WebException.GetMessage(new InvalidOperationException("inner")));
 
 			HttpContext.Current = NewContext("IE");
 			try

@@ -177,6 +177,8 @@ namespace VelroRio.Drawing
 			Binary = stream.ToArray();
 			Size.Width = thumbnail.Size.Width;
 			Size.Height = thumbnail.Size.Height;
+			thumbnail.Dispose();
+			image.Dispose();
 
 		}
 
@@ -194,6 +196,7 @@ namespace VelroRio.Drawing
 			System.Drawing.Image image = DrawingImage;
 			Size.Width = image.Size.Width;
 			Size.Height = image.Size.Height;
+			image.Dispose();
 		} 
 
 		public Image CreateIcon(System.Drawing.Size size)
@@ -207,6 +210,7 @@ namespace VelroRio.Drawing
 		{
 			System.Drawing.Image image = DrawingImage;
 			ContentType = Image.GetContentType(image);
+			image.Dispose();
 		}
 
 		
@@ -231,10 +235,12 @@ namespace VelroRio.Drawing
 			// have.
 			System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
 			g.DrawImageUnscaled(bmp, x, y);
+			g.Dispose();
 
 			// Сформировать binary массив для записи в db
 			MemoryStream stream = new MemoryStream();
 			image.Save(stream, format);
+			image.Dispose();
 
 			Binary = stream.ToArray();
 		}
@@ -302,8 +308,9 @@ namespace VelroRio.Drawing
 		public static System.Drawing.Size GetThumbSize(System.Drawing.Size maxThumbSize, System.Drawing.Size imageSize)
 		{
 			// 800x600 with a limit of 200x200 gives 200x150, and 300x600 gives 100x200; the
-			// division is integer, so the result truncates.
-			if (imageSize.Width > imageSize.Height && imageSize.Width > maxThumbSize.Width)
+			// division is integer, so the result truncates. The side that is the most over its
+			// limit sets the scale: 300x300 with a limit of 200x400 gives 200x200.
+			if (imageSize.Width > maxThumbSize.Width && imageSize.Width * maxThumbSize.Height >= imageSize.Height * maxThumbSize.Width)
 				return new System.Drawing.Size(maxThumbSize.Width,
 								Convert.ToInt32((imageSize.Height * maxThumbSize.Width) / imageSize.Width));
 			if (imageSize.Height > maxThumbSize.Height)
@@ -324,6 +331,7 @@ namespace VelroRio.Drawing
 
 			// put the Filestream to the empty place
 			fileStream.Read(image, 0, int.Parse(fileStream.Length.ToString()));
+			fileStream.Close();
 
 			Image returnImage = new Image();
 			returnImage.Binary = image;
@@ -353,9 +361,12 @@ namespace VelroRio.Drawing
 
 			returnImage.Binary = image;
 
+			// The stream was read to its end above, so it is rewound for decoding.
+			myStream.Position = 0;
 			System.Drawing.Image pic = System.Drawing.Image.FromStream(file.InputStream);
 			returnImage.Size.Width = pic.Width;
 			returnImage.Size.Height = pic.Height;
+			pic.Dispose();
 
 			return returnImage;
 		}
@@ -381,6 +392,7 @@ namespace VelroRio.Drawing
 
 			MemoryStream newStream = new MemoryStream();
 			currentPicture.Save(newStream, ImageFormat.Jpeg);
+			currentPicture.Dispose();
 
 			return newStream.ToArray();
 		}

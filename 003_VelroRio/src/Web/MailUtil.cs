@@ -23,14 +23,15 @@ namespace VelroRio.Web
 			message.Body = body;
 
 			Send(message);
+			message.Dispose();
 		}
 
 		public static void Send(MailMessage message)
 		{
 			// The default SmtpClient takes host and credentials from the application's
 			// mailSettings configuration.
-			SmtpClient client = new SmtpClient();
-			client.Send(message);
+			using (SmtpClient client = new SmtpClient())
+				client.Send(message);
 		}
 		
 		public static string PreparereEmails(string emails)

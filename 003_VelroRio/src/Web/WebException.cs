@@ -66,20 +66,20 @@ namespace VelroRio.Web
                 msg.Append("---------------------------- \r\n");
             }
 
-            // Outside a request only the caller's text is returned, without the base message or
-            // inner exception details.
-            if (HttpContext.Current == null)
-                return msg.ToString();
-
-            msg.Append("Error - " + DateTime.Now.ToString());
-            msg.Append(" \r\n--------------\r\n");
-            msg.Append("Url: " + HttpContext.Current.Request.Url + "\r\n");
-            msg.Append("Referrer: " + HttpContext.Current.Request.UrlReferrer + "\r\n");
-            msg.Append("IP: " + HttpContext.Current.Request.UserHostAddress + "\r\n");
-            msg.Append("IsAuthenticated: " + HttpContext.Current.Request.IsAuthenticated + "\r\n");
-            // The user name is read only for authenticated requests.
-            if (HttpContext.Current.Request.IsAuthenticated)
-                msg.Append("UserGuid: " + HttpContext.Current.User.Identity.Name + "\r\n");
+            // Outside a request the request details are left out; the messages and stack traces
+            // follow all the same.
+            if (HttpContext.Current != null)
+            {
+                msg.Append("Error - " + DateTime.Now.ToString());
+                msg.Append(" \r\n--------------\r\n");
+                msg.Append("Url: " + HttpContext.Current.Request.Url + "\r\n");
+                msg.Append("Referrer: " + HttpContext.Current.Request.UrlReferrer + "\r\n");
+                msg.Append("IP: " + HttpContext.Current.Request.UserHostAddress + "\r\n");
+                msg.Append("IsAuthenticated: " + HttpContext.Current.Request.IsAuthenticated + "\r\n");
+                // The user name is read only for authenticated requests.
+                if (HttpContext.Current.Request.IsAuthenticated)
+                    msg.Append("UserGuid: " + HttpContext.Current.User.Identity.Name + "\r\n");
+            }
             msg.Append(" \r\n--------------\r\n");
             msg.Append("Message: " + base.Message);
             msg.Append(" \r\n--------------\r\n");
