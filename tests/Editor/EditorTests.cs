@@ -229,7 +229,7 @@ namespace Tests.Editor
 			// Program Files\ElteDor\ToolTip (/ElteDor/ToolTip under Mono).
 			string install = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "/ElteDor/ToolTip";
 			Directory.CreateDirectory(install);
-			foreach (string file in Directory.GetFiles(Path.Combine(SiteFixture.Root, "002_ValtaNo", "src", "TooltipEditor", "bin", "Debug", "net48")))
+			foreach (string file in Directory.GetFiles(Path.Combine(SiteFixture.Root, "src", "ValtaNo.ToolTip.Editor", "bin", "Debug", "net48")))
 				File.Copy(file, Path.Combine(install, Path.GetFileName(file)), true);
 			string path = Write("Tips.xml", "alpha", "beta");
 
