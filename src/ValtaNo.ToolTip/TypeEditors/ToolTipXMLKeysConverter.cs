@@ -70,11 +70,9 @@ namespace VelroRio.TypeEditors
                 return null;
             }
 
-            string path = string.Empty;
-
             // Reads the private field directly rather than through the property, so the path
             // stored on the instance is used as is.
-            path = (string)VelroRio.Reflection.Reflection.GetClassFieldByName(instance, instance.GetType(), "_TipXmlFile", false);                         
+            string path = (string)VelroRio.Reflection.Reflection.GetClassFieldByName(instance, instance.GetType(), "_TipXmlFile", false);                         
 
             ArrayList items = new ArrayList();
             if (!string.IsNullOrEmpty(path))

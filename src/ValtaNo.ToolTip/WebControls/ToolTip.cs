@@ -1280,11 +1280,11 @@ namespace ValtaNo.WebControls
 
             src = src.Replace("src=", "");
             src = src.Replace("\"", "");
-            string MyPage = this.ResolveUrl(this.TipXmlFile);
+            string xmlUrl = this.ResolveUrl(this.TipXmlFile);
             // Keeps everything up to and including the last '/', which gives the folder URL with
             // its trailing slash.
-            MyPage = MyPage.Substring(0, MyPage.LastIndexOf('/') + 1);
-            return "src=\"" + MyPage + src + "\"";
+            xmlUrl = xmlUrl.Substring(0, xmlUrl.LastIndexOf('/') + 1);
+            return "src=\"" + xmlUrl + src + "\"";
         }
 
         /// <summary>
@@ -1346,16 +1346,16 @@ namespace ValtaNo.WebControls
                 if (doc != null)
                 {
                     TipText = ConvertImageSourcesToSitePath(GetXmlAttribute(doc, "text"));
-                    string height1 = GetXmlAttribute(doc, "height");
-                    string width1 = GetXmlAttribute(doc, "width");
-                    if (!string.IsNullOrEmpty(height1))
+                    string heightText = GetXmlAttribute(doc, "height");
+                    string widthText = GetXmlAttribute(doc, "width");
+                    if (!string.IsNullOrEmpty(heightText))
                     {
                         // int.Parse throws on non-integer XML sizes such as "200px".
-                        height = int.Parse(height1);
+                        height = int.Parse(heightText);
                     }
-                    if (!string.IsNullOrEmpty(width1))
+                    if (!string.IsNullOrEmpty(widthText))
                     {
-                        width = int.Parse(width1);
+                        width = int.Parse(widthText);
                     }
                     isPopUp = GetXmlAttribute(doc, "type").ToLower() == "popup";
                 }
@@ -1463,16 +1463,16 @@ namespace ValtaNo.WebControls
             }
 
             string tColor = ColorTranslator.ToHtml(this.ForeColor);
-            string tMusor = "";
+            string colorStyle = "";
             if (!string.IsNullOrEmpty(tColor))
             {
-                tMusor = "color: " + tColor + ";";
+                colorStyle = "color: " + tColor + ";";
             }
 
             // The outer span carries the position from StyleUtil, except at design time.
             string btStyle =
                 "padding-left: 1px; padding-right: 1px;"
-                + tMusor
+                + colorStyle
                 + (IsHelpCursor && IsEnabled ? "cursor: help;" : "")
                 + (IsUnderlined && !String.IsNullOrEmpty(Text) ? "border-bottom: 1px dashed dimgray;" : "")
                 + (ADControl.IsDesignTime ? "" : StyleUtil.GetPositionStyle(this));
