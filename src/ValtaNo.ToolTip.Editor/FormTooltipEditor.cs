@@ -633,17 +633,17 @@ namespace ValtaNo.TooltipEditor
         {
             if (e.KeyCode == Keys.Return)
             {
-                if (sender.GetHashCode() == this.txtTooltipKey.GetHashCode())
+                if (sender == this.txtTooltipKey)
                     this.btnPopUp.Focus();
 
-                if (sender.GetHashCode() == this.btnPopUp.GetHashCode() ||
-                    sender.GetHashCode() == this.btnWindow.GetHashCode()) 
+                if (sender == this.btnPopUp ||
+                    sender == this.btnWindow) 
                     this.udWidth.Focus();
 
-                if (sender.GetHashCode() == this.udWidth.GetHashCode())
+                if (sender == this.udWidth)
                     this.udHeight.Focus();
 
-                if (sender.GetHashCode() == this.udHeight.GetHashCode())
+                if (sender == this.udHeight)
                     this.txtTooltip.Focus();
             }
         }
@@ -753,7 +753,7 @@ namespace ValtaNo.TooltipEditor
                 this.ActiveTooltip = null;
                 this.lstTooltipKeys.Items.Clear();
                 this.Tooltips.Clear();
-                this.SetTTFSettings();
+                this.SetTooltipFields();
                 try
                 {
                     newFilePath = this.CurrentFilePath;
@@ -792,7 +792,7 @@ namespace ValtaNo.TooltipEditor
             // backup is what save, cancel and delete treat as a new tooltip.
             this.lstTooltipKeys.SelectedIndex = -1;
             this.ActiveTooltip = new ALTooltip();
-            this.SetTTFSettings(true);
+            this.SetTooltipFields(true);
             this.grpTooltip.Enabled = true;
             this.txtTooltipKey.Focus();
             this.txtTooltipKey.SelectAll();
@@ -905,13 +905,13 @@ namespace ValtaNo.TooltipEditor
                     // Copies the backup values into the same object that the list holds, then
                     // refreshes the fields from it.
                     this.ActiveTooltip.Set(this.TipBackUpCopy);
-                    this.SetTTFSettings(true);
+                    this.SetTooltipFields(true);
                 }
                 else
                 {
                     // Cancelling a new tooltip clears the fields and goes back to the first row,
                     // if there is one.
-                    this.SetTTFSettings();
+                    this.SetTooltipFields();
                     if (this.lstTooltipKeys.Items.Count > 0)
                     {
                         this.lstTooltipKeys.SelectedIndex = 0;
@@ -936,7 +936,7 @@ namespace ValtaNo.TooltipEditor
                 // fields.
                 if (this.TipBackUpCopy == null)
                 {
-                    this.SetTTFSettings();
+                    this.SetTooltipFields();
                 }
                 else
                 {
@@ -961,14 +961,14 @@ namespace ValtaNo.TooltipEditor
                                 this.lstTooltipKeys.SelectedIndex = ind;
                             }
                             this.SaveToXML();
-                            this.SetTTFSettings(true);
+                            this.SetTooltipFields(true);
                         }
                         else
                         {
                             this.lstTooltipKeys.SelectedIndex = -1;
                             // Clearing the fields writes the file once more; when no tooltips remain,
                             // not even ones the filter hides, it is deleted instead.
-                            this.SetTTFSettings();
+                            this.SetTooltipFields();
                             if (this.Tooltips.Count == 0 && File.Exists(this.CurrentFilePath)) File.Delete(this.CurrentFilePath);
                         }
                     }
@@ -1064,7 +1064,7 @@ namespace ValtaNo.TooltipEditor
             }
             Array.Sort(tci);
             Array.Reverse(tci);
-            foreach (TipCultureInfo tcigigi in tci) this.ddCulture.Items.Add(tcigigi);
+            foreach (TipCultureInfo tipCulture in tci) this.ddCulture.Items.Add(tipCulture);
             // Selecting runs the culture handler, which rewrites the path: a given file's culture
             // is selected by SelectCultureFromList instead.
             if (!this.IsFileSelected) this.ddCulture.SelectedIndex = 0;
@@ -1088,16 +1088,16 @@ namespace ValtaNo.TooltipEditor
 
         #endregion private void CheckEnableds()
 
-        #region private void SetTTFSettings()
-        private void SetTTFSettings()
+        #region private void SetTooltipFields()
+        private void SetTooltipFields()
         {
-            this.SetTTFSettings(false);
+            this.SetTooltipFields(false);
         }
 
-        #endregion private void SetTTFSettings()
+        #endregion private void SetTooltipFields()
 
-        #region private void SetTTFSettings(bool fromActive)
-        private void SetTTFSettings(bool fromActive)
+        #region private void SetTooltipFields(bool fromActive)
+        private void SetTooltipFields(bool fromActive)
         {
             if (fromActive)
             {
@@ -1119,7 +1119,7 @@ namespace ValtaNo.TooltipEditor
             }
         }
 
-        #endregion private void SetTTFSettings(bool fromActive)
+        #endregion private void SetTooltipFields(bool fromActive)
 
         #region private void SelectCultureFromList()
         private void SelectCultureFromList()
@@ -1185,9 +1185,9 @@ namespace ValtaNo.TooltipEditor
                     xtr.ReadStartElement("root");
                     while (xtr.IsStartElement("tooltip"))
                     {
-                        ALTooltip cls = new ALTooltip();
-                        cls.ReadXML(ref xtr);
-                        this.Tooltips.Add(cls);
+                        ALTooltip tooltip = new ALTooltip();
+                        tooltip.ReadXML(ref xtr);
+                        this.Tooltips.Add(tooltip);
                     }
                     xtr.ReadEndElement();
                 }
@@ -1228,14 +1228,14 @@ namespace ValtaNo.TooltipEditor
                 }
 
                 // Rewrites the whole file from Tooltips as UTF-8, in list order.
-                XmlTextWriter xtr = new XmlTextWriter(this.CurrentFilePath, Encoding.UTF8);
-                xtr.Formatting = Formatting.Indented;
-                xtr.WriteStartDocument();
-                xtr.WriteStartElement("root");
-                foreach (ALTooltip t in this.Tooltips) t.WriteXML(ref xtr);
-                xtr.WriteEndElement();
-                xtr.WriteEndDocument();
-                xtr.Close();
+                XmlTextWriter xtw = new XmlTextWriter(this.CurrentFilePath, Encoding.UTF8);
+                xtw.Formatting = Formatting.Indented;
+                xtw.WriteStartDocument();
+                xtw.WriteStartElement("root");
+                foreach (ALTooltip t in this.Tooltips) t.WriteXML(ref xtw);
+                xtw.WriteEndElement();
+                xtw.WriteEndDocument();
+                xtw.Close();
             }
             catch
             {

@@ -1,6 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
-using ValtaNo.ToolTip.Editor.Properties;
 
 namespace ValtaNo.TooltipEditor
 {
@@ -59,31 +57,23 @@ namespace ValtaNo.TooltipEditor
 				ci1.ToString(),
 				ci2.ToString()
 			};
-			Array.Sort<string>(array);
-			bool result;
-			result = (array[0] == ci1.ToString());
-			return result;
+			Array.Sort(array);
+			return array[0] == ci1.ToString();
 		}
 
 		public static bool operator <(TipCultureInfo ci1, TipCultureInfo ci2)
 		{
-			bool result;
-			result = !(ci1 > ci2);
-			return result;
+			return !(ci1 > ci2);
 		}
 
 		public static bool operator >=(TipCultureInfo ci1, TipCultureInfo ci2)
 		{
-			bool result;
-			result = (ci1 > ci2 || ci1 == ci2);
-			return result;
+			return ci1 > ci2 || ci1 == ci2;
 		}
 
 		public static bool operator <=(TipCultureInfo ci1, TipCultureInfo ci2)
 		{
-			bool result;
-			result = (ci1 < ci2 || ci1 == ci2);
-			return result;
+			return ci1 < ci2 || ci1 == ci2;
 		}
 
 		/// <summary>
@@ -91,16 +81,12 @@ namespace ValtaNo.TooltipEditor
 		/// </summary>
 		public static bool operator ==(TipCultureInfo ci1, TipCultureInfo ci2)
 		{
-			bool result;
-			result = (ci1.ToString() == ci2.ToString());
-			return result;
+			return ci1.ToString() == ci2.ToString();
 		}
 
 		public static bool operator !=(TipCultureInfo ci1, TipCultureInfo ci2)
 		{
-			bool result;
-			result = !(ci1 == ci2);
-			return result;
+			return !(ci1 == ci2);
 		}
 
 		public override bool Equals(object obj)
@@ -127,25 +113,15 @@ namespace ValtaNo.TooltipEditor
 				{
 					return 0;
 				}
-				bool flag = this > tipCultureInfo;
-				int result;
-				if (flag)
+				if (this > tipCultureInfo)
 				{
-					result = 1;
+					return 1;
 				}
-				else
+				if (this < tipCultureInfo)
 				{
-					bool flag2 = this < tipCultureInfo;
-					if (flag2)
-					{
-						result = -1;
-					}
-					else
-					{
-						result = 0;
-					}
+					return -1;
 				}
-				return result;
+				return 0;
 			}
 			throw new ArgumentException();
 		}
