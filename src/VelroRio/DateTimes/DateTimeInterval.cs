@@ -77,13 +77,10 @@ namespace VelroRio.DateTimes
 		}
 		private string GetErrorMessage(string message, DateTime begin, DateTime end)
 		{
-			string messagetext;
-			messagetext = "\n" +
+			return "\n" +
 				message + "\n" +
 				"Begin date: " + begin.ToString() + " " + "\n"
 				+ "End date: " + end.ToString() + " " + "\n";
-
-			return messagetext;
 		}
 		#endregion
 	}

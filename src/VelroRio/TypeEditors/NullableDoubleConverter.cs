@@ -29,7 +29,7 @@ namespace VelroRio.TypeEditors
             if (!string.IsNullOrEmpty(value))
             {
                 // Text that cannot be parsed throws FormatException.
-                return new Nullable<double>(double.Parse((string)value, culture));
+                return new Nullable<double>(double.Parse(value, culture));
             }
             else
             {
@@ -41,7 +41,7 @@ namespace VelroRio.TypeEditors
         {
             if (!string.IsNullOrEmpty(value))
             {
-                return new Nullable<double>(double.Parse((string)value, NumberStyles.Float, formatInfo));
+                return new Nullable<double>(double.Parse(value, NumberStyles.Float, formatInfo));
             }
             else
             {
@@ -56,7 +56,7 @@ namespace VelroRio.TypeEditors
         {
             if (!string.IsNullOrEmpty(value))
             {
-                return new Nullable<double>(Convert.ToDouble((string)value, CultureInfo.CurrentCulture));
+                return new Nullable<double>(Convert.ToDouble(value, CultureInfo.CurrentCulture));
             }
             else
             {

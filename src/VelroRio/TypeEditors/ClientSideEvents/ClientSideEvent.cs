@@ -92,11 +92,10 @@ namespace VelroRio.TypeEditors.ClientSideEvents
 			{
 				// For a TextBox with event onClick and client ID ctl1 this gives
 				// alp_TextBox_onClick_ctl1.
-				string FunctionName = string.Format("alp_{0}_{1}_{2}"
+				return string.Format("alp_{0}_{1}_{2}"
 												, ParentControl.GetType().Name
 												, EventName
 												, ClientID);
-				return FunctionName;
 			}
 		}
 
@@ -146,14 +145,13 @@ namespace VelroRio.TypeEditors.ClientSideEvents
 		public string GetFunctionText()
 		{ 
 			// PrecedingScript goes above the function header, and a null one leaves an empty line.
-			string result = string.Format("{4}\r\n {0} {1}\r\n{2}\r\n{3}"
+			return string.Format("{4}\r\n {0} {1}\r\n{2}\r\n{3}"
 											, string.Format(FunctionHeaderTemplate, FunctionName)
 											, FunctionStartTag
 											, Text
 											, FunctionFinishTag
 											, BuildScript(PrecedingScript)
 											);
-			return result;
 		}
 
 		public string GetScriptBlock()

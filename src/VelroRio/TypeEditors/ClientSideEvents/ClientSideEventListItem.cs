@@ -46,10 +46,8 @@ namespace VelroRio.TypeEditors.ClientSideEvents
 
 		private void ReadHelpInformation()
 		{
-			string resourcePath = string.Empty;
-
 			// With no ClientEventsResourceHelpPath value, HotHelp and ToolTip both stay null.
-			resourcePath = (string)Reflection.Reflection.GetClassFieldByName(
+			string resourcePath = (string)Reflection.Reflection.GetClassFieldByName(
 																ParentControl
 																, ParentControl.GetType()
 																, "ClientEventsResourceHelpPath"
@@ -60,12 +58,10 @@ namespace VelroRio.TypeEditors.ClientSideEvents
 			
 			ResourceManager rm = new ResourceManager(resourcePath, ParentControl.GetType().Assembly);
 
-			string key;
-			key = string.Format("{0}.{1}.HotHelp", ParentControl.GetType().Name, EventName);
+			string key = string.Format("{0}.{1}.HotHelp", ParentControl.GetType().Name, EventName);
 			_HotHelp = rm.GetString(key);
 
-			string keyTooltip;
-			keyTooltip = string.Format("{0}.{1}.ToolTip", ParentControl.GetType().Name, EventName);
+			string keyTooltip = string.Format("{0}.{1}.ToolTip", ParentControl.GetType().Name, EventName);
 			_ToolTip = rm.GetString(keyTooltip);
 			
 			// Missing resource entries become a message naming the key, so the gap shows in the
